@@ -1,0 +1,7 @@
+using System;
+
+[Serializable]
+public class BrasariaApiData
+{
+    public float ads_fullscreen_time;
+}

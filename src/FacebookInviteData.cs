@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class FacebookInviteData : MonoBehaviour
+{
+    public string UserId;
+}
