@@ -61,7 +61,7 @@ public class ButtonFacebook : MonoBehaviour {
         delegate (IAppRequestResult result) {
             Debug.Log("FB: rawresult; " + result.RawResult);
             Debug.Log("FB: to# " + result.ResultDictionary["to"].ToString());
-            List<System.Object> all_to = (List<System.Object>)result.ResultDictionary["to"];
+            string[] all_to = result.ResultDictionary["to"].ToString().Split(',');
             foreach(System.Object _to in all_to)
             {
                 Debug.Log("FB: to: " + _to.ToString());

@@ -166,7 +166,7 @@ public class GameController : MonoBehaviour {
 		if(allLevels.worlds.Count-1 > worldNum+1){
 			int ws = 0;
 			for(int i = worldNum+1; i < allLevels.worlds.Count; i++){
-				if(allLevels.worlds[i].isActive && allLevels.worlds[i].IsPurchased && !allLevels.worlds[i].ShowInvite()){
+				if(allLevels.worlds[i].isActive && allLevels.worlds[i].IsPurchased && !allLevels.worlds[i].ShowInvite(0)){
 					ws = i;
 					break;
 				}
