@@ -20,7 +20,7 @@ namespace EngineHost
             if (ca != null) Send(b, "OnTriggerEnter2D", ca);
         }
 
-        // Requests to `host` go to baseUrl's scheme, host and port (path and query kept).
+        // Requests to `host` go to baseUrl's scheme, host and port (path and query kept); null unmaps it.
         public static void MapHost(string host, string baseUrl) { WWW.MapHost(host, baseUrl); }
 
         static void Contact(string message, GameObject a, GameObject b, Vector2 point)

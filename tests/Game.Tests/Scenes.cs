@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using BackendStandIn;
 using EngineHost;
 using Example;
 using UnityEngine;
@@ -19,7 +20,10 @@ namespace Game.Tests
     {
         public const string GameScene = "GameScene";
 
+        public const string BackendHost = "game-backend.example";
+
         static Dictionary<FieldInfo, object> statics;
+        static BackendServer backend;
 
         public static GameObject BallPrefab, AcidBallPrefab, WeakBallPrefab, ElectricBallPrefab;
         public static GameObject BlockPrefab, ThunderBlockPrefab, BonusPrefab, PaddleNormal, PaddleSmall, PaddleBig;
@@ -36,6 +40,7 @@ namespace Game.Tests
             Host.PlayerPrefsDir = Path.Combine(Path.GetTempPath(), "brickbreaker-tests-" + System.Diagnostics.Process.GetCurrentProcess().Id);
             PlayerPrefs.DeleteAll();
             Environment.SetEnvironmentVariable("FB_USER_FILE", null);
+            Host.MapHost(BackendHost, null);
             RestoreStatics();
 
             StartScenes.Register();
@@ -52,6 +57,47 @@ namespace Game.Tests
         {
             Host.LoadScene(StartScenes.Intro);
             Assert.True(Host.RunUntil(() => Host.ActiveScene == StartScenes.Start));
+        }
+
+        /// <summary>Boots the game, then plays the given level of the given world.</summary>
+        public static GameController Play(int world, int level)
+        {
+            Boot();
+            GameController.worldNum = world;
+            GameController.levelNum = level;
+            Open(GameScene);
+            return GameController.instance;
+        }
+
+        /// <summary>
+        /// The backend stand-in on a free loopback port, emptied, with the game's backend host
+        /// pointed at it (without this, the backend is unreachable, as with no network).
+        /// </summary>
+        public static BackendStore Backend()
+        {
+            if (backend == null)
+            {
+                backend = BackendServer.Start("http://127.0.0.1:0");
+            }
+            backend.Store.Clear();
+            Host.MapHost(BackendHost, backend.BaseUrl);
+            return backend.Store;
+        }
+
+        /// <summary>
+        /// The Facebook user that the sign-in stand-in signs in (id "100"), with friends "201".. .
+        /// </summary>
+        public static void FacebookUser(int friends)
+        {
+            List<string> list = new List<string>();
+            for (int i = 1; i <= friends; i++)
+            {
+                list.Add("{\"id\":\"" + (200 + i) + "\",\"name\":\"Friend " + i + "\"}");
+            }
+            string path = Path.Combine(Host.PlayerPrefsDir, "fb-user.json");
+            Directory.CreateDirectory(Host.PlayerPrefsDir);
+            File.WriteAllText(path, "{\"user\":{\"id\":\"100\",\"name\":\"Ann\"},\"friends\":[" + string.Join(",", list) + "]}");
+            Environment.SetEnvironmentVariable("FB_USER_FILE", path);
         }
 
         /// <summary>Loads a scene directly and runs one frame, so that its Start methods have run.</summary>

@@ -53,7 +53,7 @@ namespace UnityEngine
             }
         }
 
-        internal static void MapHost(string host, string baseUrl) { HostMap[host] = baseUrl; }
+        internal static void MapHost(string host, string baseUrl) { if (baseUrl == null) HostMap.Remove(host); else HostMap[host] = baseUrl; }
 
         void Fetch(string url, WWWForm form)
         {
