@@ -163,7 +163,7 @@ public class GameController : MonoBehaviour {
 	static int FindFirstWorld(){
 		AllLevelsXML allLevels = AllLevelsXML.Load();
 		int newWord = 0;
-		if(allLevels.worlds.Count-1 > worldNum+1){
+		if(allLevels.worlds.Count-1 >= worldNum+1){
 			int ws = 0;
 			for(int i = worldNum+1; i < allLevels.worlds.Count; i++){
 				if(allLevels.worlds[i].isActive && allLevels.worlds[i].IsPurchased && !allLevels.worlds[i].ShowInvite(0)){
@@ -204,7 +204,7 @@ public class GameController : MonoBehaviour {
 	public static bool IsMaxLevel(){
 
 		AllLevelsXML allLevels = AllLevelsXML.Load();
-		if(allLevels.worlds[worldNum].maxLevel <= levelNum+1 && allLevels.worlds.Count-1 > worldNum+1){
+		if(allLevels.worlds[worldNum].maxLevel <= levelNum+1 && allLevels.worlds.Count-1 >= worldNum+1){
 			return true;
 		}
 		return false;
@@ -218,7 +218,7 @@ public class GameController : MonoBehaviour {
 	public static GameWorld GetNextWord(){
 		AllLevelsXML allLevels = AllLevelsXML.Load();
 		if(allLevels.worlds[worldNum].maxLevel <= levelNum+1){
-			if(allLevels.worlds.Count-1 > worldNum+1){
+			if(allLevels.worlds.Count-1 >= worldNum+1){
 				return allLevels.worlds[worldNum+1];
 			}else{
 				return allLevels.worlds[0];//go to the begin
