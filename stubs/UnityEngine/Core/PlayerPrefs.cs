@@ -55,7 +55,7 @@ namespace UnityEngine
         public static float GetFloat(string key) { return GetFloat(key, 0f); }
         public static float GetFloat(string key, float defaultValue) { float v; return Data.floats.TryGetValue(key, out v) ? v : defaultValue; }
         public static string GetString(string key) { return GetString(key, ""); }
-        public static string GetString(string key, string defaultValue) { string v; return Data.strings.TryGetValue(key, out v) ? v : defaultValue; }
+        public static string GetString(string key, string defaultValue) { string v; return Data.strings.TryGetValue(key ?? "", out v) ? v : defaultValue; } // a null key reads as "", as in Unity
 
         public static void SetInt(string key, int value) { DeleteKey(key, false); Data.ints[key] = value; Save(); }
         public static void SetFloat(string key, float value) { DeleteKey(key, false); Data.floats[key] = value; Save(); }
