@@ -31,14 +31,15 @@ namespace Game.Tests
 
         /// <summary>
         /// A new run of the game: the engine emptied, PlayerPrefs cleared, the game's statics as at
-        /// start, every scene and prefab registered.
+        /// start, every scene and prefab registered. keepPrefs: a later run of the same install
+        /// (PlayerPrefs kept, as across app restarts).
         /// </summary>
-        public static void Start()
+        public static void Start(bool keepPrefs = false)
         {
             Host.Reset();
             Host.Quiet = true;
             Host.PlayerPrefsDir = Path.Combine(Path.GetTempPath(), "brickbreaker-tests-" + System.Diagnostics.Process.GetCurrentProcess().Id);
-            PlayerPrefs.DeleteAll();
+            if (!keepPrefs) PlayerPrefs.DeleteAll();
             Environment.SetEnvironmentVariable("FB_USER_FILE", null);
             Host.MapHost(BackendHost, null);
             RestoreStatics();
@@ -395,6 +396,7 @@ namespace Game.Tests
             mif.TextLoading = Label(go, "TextLoading");
             mif.Invites = Child(go, "Invites");
             mif.PrefabFBItemInvite = ItemPrefab;
+            Button(go, "ButtonCheck", mif.ButtonCheck);
             go.SetActive(false);
             return mif;
         }
