@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using EngineHost;
 using UnityEngine;
 using Xunit;
@@ -265,6 +266,28 @@ namespace Game.Tests
             Assert.InRange(grow.transform.localScale.x, 0.5f, 0.8f);
             Host.RunSeconds(0.5f);
             Assert.True(grow == null);
+            Scenes.NoErrors();
+        }
+
+        [Fact]
+        public void BonusesComeAfterTimeAndAfterTenSecondsWithoutAction()
+        {
+            Scenes.Start();
+            PlayTests.Ball(0, 0);
+            GameController gc = GameController.instance;
+            // The game measures both spans on the clock; move its marks back rather than wait.
+            BindingFlags flags = BindingFlags.NonPublic | BindingFlags.Instance;
+            typeof(GameController).GetField("gameStart", flags).SetValue(gc, System.DateTime.Now.AddSeconds(-35.5));
+            Host.RunSeconds(1.1f);
+            Assert.Contains(PlayTests.Tagged("Bonus"), b => b.GetComponent<BonusController>().bt == BonusType.bonusStar);
+            int bonuses = PlayTests.Tagged("Bonus").Length;
+
+            typeof(GameController).GetField("gameStart", flags).SetValue(gc, System.DateTime.Now.AddSeconds(-37.5));
+            Host.RunSeconds(1.1f);
+            Assert.Equal(bonuses, PlayTests.Tagged("Bonus").Length);
+            typeof(GameController).GetField("lastActionTime", flags).SetValue(gc, System.DateTime.Now.AddSeconds(-11));
+            Host.RunSeconds(1.1f);
+            Assert.True(PlayTests.Tagged("Bonus").Length > bonuses);
             Scenes.NoErrors();
         }
     }
