@@ -2,7 +2,8 @@
  * Sits on a timer prefab that BonusController makes when a timed bonus is caught. When its time
  * (scaled seconds, so a pause stops it) runs out, it undoes the effect that DoBonus set and
  * destroys itself. DestroyTimers and DestroyAllTimer end timers without undoing anything, because
- * their callers have already set what follows.
+ * their callers have already set what follows. A new timer of a bonus ends the running timer of the
+ * same bonus that way, so a bonus caught twice runs from the latest catch and is undone once.
  */
 using UnityEngine;
 using System.Collections.Generic;
@@ -14,6 +15,7 @@ public class TimerBonus : MonoBehaviour {
 	public float time = 10f;
 
 	void Awake () {
+		DestroyTimers(new BonusType[] {bonus});
 		timers.Add(this);
 	}
 

@@ -138,6 +138,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheSameTimedBonusCaughtTwiceEndsWhereItBegan()
+        {
+            Scenes.Start();
+            PlayTests.Ball(0, 0);
+            PlayTests.Catch(BonusType.bonusFastBall);
+            PlayTests.Catch(BonusType.bonusBigBall);
+            Host.RunSeconds(5f);
+            PlayTests.Catch(BonusType.bonusFastBall);
+            PlayTests.Catch(BonusType.bonusBigBall);
+            Host.RunSeconds(6f);
+            Assert.Equal(BallSpeedType.Fast, Balls()[0].ballSpeed);
+            Host.RunSeconds(4.5f);
+            Assert.Equal(BallSpeedType.Normal, Balls()[0].ballSpeed);
+            Assert.Equal(0.35f, Balls()[0].transform.localScale.x);
+            Scenes.NoErrors();
+        }
+
+        [Fact]
         public void AThunderBlockSparksAtThreeOtherBlocksAndDestroysThem()
         {
             Scenes.Start();
