@@ -587,7 +587,7 @@ public class GameController : MonoBehaviour {
 			{
 				GetComponent<AudioSource>().PlayOneShot(soundEndGame);
 				
-				SetUnlockedLevel(worldNum, levelNum+1);
+				SetUnlockedLevel(worldNum, Mathf.Max(UnlockedLevel(worldNum), levelNum+1));
 
 				//move to next level
 				lastLife = HUD.Instance.Life;

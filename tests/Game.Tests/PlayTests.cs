@@ -151,6 +151,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void WinningAnEarlierLevelAgainKeepsTheLevelsReached()
+        {
+            Scenes.Start();
+            Host.RegisterResource("Levels/AllLevels", new TextAsset("<AllLevelsXML><worlds><GameWorld><name>Spring</name><path>World01</path>"
+                + "<maxLevel>3</maxLevel><levels><string>Level01</string><string>Level02</string><string>Level01</string></levels></GameWorld></worlds></AllLevelsXML>"));
+            Win(Ball(0, 1));
+            Assert.Equal(2, GameController.UnlockedLevel(0));
+            Win(Ball(0, 0));
+            Assert.Equal(2, GameController.UnlockedLevel(0));
+            Scenes.NoErrors();
+        }
+
+        [Fact]
         public void AMissingLevelFileIsLoggedAndTheGameGoesOn()
         {
             Scenes.Start();
