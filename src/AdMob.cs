@@ -90,11 +90,11 @@ public class AdMob : MonoBehaviour
 		string AdId = string.Empty;
         if (CConfig != null)
         {
-            AdId = CConfig.AdUnitIdAndroid;
+            AdId = Application.platform == RuntimePlatform.IPhonePlayer ? CConfig.AdUnitIdIOS : CConfig.AdUnitIdAndroid;
         }
         else
         {
-            AdId = AdUnitIdAndroid;
+            AdId = Application.platform == RuntimePlatform.IPhonePlayer ? AdUnitIdIOS : AdUnitIdAndroid;
         }
 		return AdId;
 	}
@@ -104,11 +104,11 @@ public class AdMob : MonoBehaviour
         string AdId = string.Empty;
         if (CConfig != null)
         {
-            AdId = CConfig.InterstitialAdUnitIdAndroid;
+            AdId = Application.platform == RuntimePlatform.IPhonePlayer ? CConfig.InterstitialAdUnitIdIOS : CConfig.InterstitialAdUnitIdAndroid;
         }
         else
         {
-            AdId = InterstitialAdUnitIdAndroid;
+            AdId = Application.platform == RuntimePlatform.IPhonePlayer ? InterstitialAdUnitIdIOS : InterstitialAdUnitIdAndroid;
         }
         return AdId;
 	}
@@ -171,12 +171,17 @@ public class AdMob : MonoBehaviour
     public void InterstitialHandleOnAdFailedToLoad(object sender, AdFailedToLoadEventArgs args)
     {
         MonoBehaviour.print("AdMob: Interstitial Failed to load: " + args.Message);
+        interstitial.Destroy();
+        interstitial = null;
         AdMobInterstitialHandleOnAdFailedToLoad();
     }
 
     public void InterstitialHandleOnAdClosed(object sender, EventArgs args)
     {
         MonoBehaviour.print("AdMob: Interstitial OnAdClosed event received.");
+        // An interstitial shows once: the next ShowInterstitial requests a new one.
+        interstitial.Destroy();
+        interstitial = null;
         AdMobInterstitialHandleOnAdClosed();
     }
     #endregion
@@ -190,6 +195,7 @@ public class AdMob : MonoBehaviour
 		{
             bannerView.OnAdFailedToLoad -= HandleOnAdFailedToLoad;
             bannerView.OnAdLoaded -= HandleOnAdLoaded;
+            bannerView.Destroy();
         }
         #endregion
         #region Dispose InterstitialAd object
@@ -198,6 +204,7 @@ public class AdMob : MonoBehaviour
             interstitial.OnAdFailedToLoad -= InterstitialHandleOnAdFailedToLoad;
             interstitial.OnAdLoaded -= InterstitialHandleOnAdLoaded;
             interstitial.OnAdClosed -= InterstitialHandleOnAdClosed;
+            interstitial.Destroy();
 		}
 		#endregion
 		interstitial = null;

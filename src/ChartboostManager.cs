@@ -14,12 +14,13 @@ public class ChartboostManager : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
+		bool ios = Application.platform == RuntimePlatform.IPhonePlayer;
 		if(CConfig != null) {
 			//use custom config
-			Chartboost.CreateWithAppId(CConfig.ChartboostIdAndroid, CConfig.ChartboostSignatureAndroid);
+			Chartboost.CreateWithAppId(ios ? CConfig.ChartboostIdIOS : CConfig.ChartboostIdAndroid, ios ? CConfig.ChartboostSignatureIOS : CConfig.ChartboostSignatureAndroid);
 		}
 		else {
-			Chartboost.CreateWithAppId(ChartboostIdAndroid, ChartboostSignatureAndroid);
+			Chartboost.CreateWithAppId(ios ? ChartboostIdIOS : ChartboostIdAndroid, ios ? ChartboostSignatureIOS : ChartboostSignatureAndroid);
 		}
 		Chartboost.setAutoCacheAds(true);
 		InvokeRepeating("AutoCache", 1.0f,60.0f); //cache every 60 sec

@@ -93,6 +93,34 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void OnIPhoneTheAdsUseTheIOSIdsEachInterstitialIsNewAndTheBannerGoesWithAdMob()
+        {
+            Scenes.Start();
+            Host.Platform = RuntimePlatform.IPhonePlayer;
+            Host.LoadScene(StartScenes.Intro);
+            AdMob admob = Scenes.Find<AdMob>();
+            admob.AdUnitIdIOS = admob.AdUnitIdAndroid;
+            admob.InterstitialAdUnitIdIOS = admob.InterstitialAdUnitIdAndroid;
+            admob.AdUnitIdAndroid = admob.InterstitialAdUnitIdAndroid = null;
+            ChartboostManager cb = Scenes.Find<ChartboostManager>();
+            cb.ChartboostIdIOS = cb.ChartboostIdAndroid;
+            cb.ChartboostSignatureIOS = cb.ChartboostSignatureAndroid;
+            cb.ChartboostIdAndroid = null;
+            Assert.True(Host.RunUntil(() => Host.ActiveScene == StartScenes.Start));
+            Assert.Contains("[Log] AdMob: OnAdLoaded event received.", Host.Log);
+            Assert.True(ChartboostSDK.Chartboost.isInitialized());
+            admob.ShowInterstitial();
+            admob.ShowInterstitial();
+            Assert.Equal(2, Host.Log.Count(l => l == "[Log] AdMob: Interstitial OnAdClosed event received."));
+
+            BannerView banner = (BannerView)typeof(AdMob).GetField("bannerView", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(admob);
+            Object.Destroy(admob);
+            Host.Frame();
+            Assert.False(banner.IsVisible);
+            Scenes.NoErrors();
+        }
+
+        [Fact]
         public void RemovedAdsStayRemovedInTheNextRunButRewardedVideoPlays()
         {
             Scenes.Start();

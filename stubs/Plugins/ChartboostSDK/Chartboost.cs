@@ -63,10 +63,11 @@ namespace ChartboostSDK
         public static event Action didPauseClickForConfirmation;
         public static event Action<CBLocation> willDisplayVideo;
 
+        // Initialises only with an app id and signature; didInitialize tells which.
         public static void CreateWithAppId(string appId, string appSignature)
         {
-            initialized = true;
-            if (didInitialize != null) didInitialize(true);
+            initialized = !string.IsNullOrEmpty(appId) && !string.IsNullOrEmpty(appSignature);
+            if (didInitialize != null) didInitialize(initialized);
         }
 
         public static bool isInitialized() { return initialized; }

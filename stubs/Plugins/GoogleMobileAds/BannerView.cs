@@ -1,5 +1,6 @@
 // Stand-in for the Google Mobile Ads BannerView: an ad service, not rebuilt. LoadAd answers at once
-// (OnAdLoaded, or OnAdFailedToLoad for an empty ad unit id); Show/Hide keep the visible state.
+// (OnAdLoaded, or OnAdFailedToLoad for an empty ad unit id); Show/Hide keep the visible state; Destroy
+// removes the banner.
 using System;
 
 namespace GoogleMobileAds.Api
@@ -35,5 +36,7 @@ namespace GoogleMobileAds.Api
         public void Show() { IsVisible = true; }
 
         public void Hide() { IsVisible = false; }
+
+        public void Destroy() { IsVisible = false; }
     }
 }

@@ -1,5 +1,6 @@
 // Stand-in for the Google Mobile Ads InterstitialAd: an ad service, not rebuilt. LoadAd answers at
-// once (OnAdLoaded, or OnAdFailedToLoad for an empty ad unit id); Show of a loaded ad ends in OnAdClosed.
+// once (OnAdLoaded, or OnAdFailedToLoad for an empty ad unit id); Show of a loaded ad ends in OnAdClosed;
+// a destroyed ad is no longer loaded.
 using System;
 
 namespace GoogleMobileAds.Api
@@ -32,6 +33,8 @@ namespace GoogleMobileAds.Api
         }
 
         public bool IsLoaded() { return loaded; }
+
+        public void Destroy() { loaded = false; }
 
         // An interstitial is shown once: it is no longer loaded after it closes.
         public void Show()
