@@ -48,6 +48,11 @@ public class ButtonFacebook : MonoBehaviour {
     void FBAction()
     {
         Debug.Log("FB: FBAction");
+        if (FbAction == ButtonFacebookActionType.FBShare)
+        {
+            FBShare();
+            return;
+        }
         string message = "Here is a free gift!";
         var filters = new List<object>{ "app_non_users" };
 
@@ -60,6 +65,10 @@ public class ButtonFacebook : MonoBehaviour {
         FB.AppRequest(message, null, filters, ids, default(int?), null, null,
         delegate (IAppRequestResult result) {
             Debug.Log("FB: rawresult; " + result.RawResult);
+            if (result.Cancelled || !String.IsNullOrEmpty(result.Error))
+            {
+                return;
+            }
             Debug.Log("FB: to# " + result.ResultDictionary["to"].ToString());
             string[] all_to = result.ResultDictionary["to"].ToString().Split(',');
             foreach(System.Object _to in all_to)
@@ -165,12 +174,12 @@ public class ButtonFacebook : MonoBehaviour {
                              contentTitle,
                              textMsg,
                              null,
-                             null);
+                             FBShareCallback);
     }
 
     private string GetAppUrl()
     {
-        string appUrl = AppUrlAndroid;
+        string appUrl = Application.platform == RuntimePlatform.IPhonePlayer ? AppUrlIOS : AppUrlAndroid;
 
         return appUrl;
     }

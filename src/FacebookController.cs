@@ -108,6 +108,7 @@ public class FacebookController : MonoBehaviour
         {
             Log("FBLogout");
             FB.LogOut();
+            user_id = null;
             StartCoroutine(CheckForSuccussfulLogout());
         }
     }
@@ -202,6 +203,7 @@ public class FacebookController : MonoBehaviour
         Log("FBInitCallback" + FBStrLog);
         if (FB.IsInitialized)
         {
+            FB.ActivateApp();
             OnInitSuccessCall();
         }
         else

@@ -200,13 +200,14 @@ public class FacebookManager : MonoBehaviour
 		if (FB.IsLoggedIn==false)
 		{
 			img_avatar.sprite = null;
+			return;
 		}
 		try 
 		{
 			FB.API("me/picture?type=square&width=150&height=150",HttpMethod.GET,
 				(IGraphResult g_result) =>
 				{
-				img_avatar.GetComponent<Image>().sprite = Sprite.Create(g_result.Texture , 	new Rect(0,0,128,128) , new Vector2(0.5f,0.5f)); 
+				img_avatar.GetComponent<Image>().sprite = Sprite.Create(g_result.Texture , 	new Rect(0,0,g_result.Texture.width,g_result.Texture.height) , new Vector2(0.5f,0.5f)); 
 				});
 		}
 		catch(Exception e)
@@ -256,6 +257,10 @@ public class FacebookManager : MonoBehaviour
 				IDictionary<string, object> resultDictionary = g_result.ResultDictionary;
 				List<string> list_users = new List<string>();
 				int i = 1;
+				if (resultDictionary == null || !resultDictionary.ContainsKey("data"))
+				{
+					return;
+				}
 
 				List<object> users = (List<object>) resultDictionary["data"];
 				foreach (object userObj in users) 
@@ -327,7 +332,7 @@ public class FacebookManager : MonoBehaviour
         	(IAppRequestResult result) =>
 			{
 				Debug.Log("FB: rawresult; " + result.RawResult);
-				if (!result.Cancelled) 
+				if (!result.Cancelled && string.IsNullOrEmpty(result.Error)) 
 				{
 					string s_to = (result.ResultDictionary["to"]).ToString();
 					Debug.Log("FB: to# " + s_to);
@@ -560,9 +565,12 @@ public class FacebookManager : MonoBehaviour
 
 		WWW www = new WWW(url);
 		yield return www;
-		t = www.texture;
+		if (string.IsNullOrEmpty(www.error))
+		{
+			t = www.texture;
 
-		img.sprite = Sprite.Create(t , new Rect(0,0,t.width,t.height) , new Vector2(0.5f,0.5f)); 
+			img.sprite = Sprite.Create(t , new Rect(0,0,t.width,t.height) , new Vector2(0.5f,0.5f)); 
+		}
 		www.Dispose();
 		www = null;
 	}
@@ -573,7 +581,7 @@ public class FacebookManager : MonoBehaviour
 	{
 		Log("FBAfterInit");
 		FB.ActivateApp();
-		if (!FB.IsLoggedIn || !CheckPermissions("publish_actions"))
+		if (!FB.IsLoggedIn || !CheckPermissions())
 		{
 			FBPermissions ();
 		} else {
@@ -644,7 +652,7 @@ public class FacebookManager : MonoBehaviour
 	private bool CheckPermissions()
 	{
 		bool perm = false;
-		perm = CheckPermissions("publish_actions");
+		perm = CheckPermissions(ReadPermissions ? "user_friends" : "publish_actions");
 		return perm;
 	}
 
@@ -748,7 +756,7 @@ public class FacebookManager : MonoBehaviour
 
 	public void FBUserScore()
 	{
-		if (FB.IsInitialized && FB.IsLoggedIn && CheckPermissions("publish_actions")) 
+		if (FB.IsInitialized && FB.IsLoggedIn && CheckPermissions()) 
 		{
 			FB.API("/me/scores",HttpMethod.GET, GetUserScoreCallBack);
 		}
@@ -885,6 +893,7 @@ public class FacebookManager : MonoBehaviour
 		tex.Apply();
 
 		byte[] screenshot = tex.EncodeToPNG();
+		Destroy(tex);
 
 		WWWForm wwwForm = new WWWForm();
 		wwwForm.AddBinaryData("image", screenshot, "InteractiveConsole.png");

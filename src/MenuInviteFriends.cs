@@ -91,6 +91,10 @@ public class MenuInviteFriends : MonoBehaviour
             var dict = g_result.ResultDictionary;
             List<string> l_fr = new List<string>();
             int i=1;
+            if (dict == null || !dict.ContainsKey("data")) {
+                StopLoading();
+                return;
+            }
             List<object> data = (List<object>)dict["data"];
             foreach (var row in data)
             {
@@ -152,7 +156,7 @@ public class MenuInviteFriends : MonoBehaviour
             data: null,
             title: null,//    <String> dialog header
             callback: (IAppRequestResult result) => {
-                if (!result.Cancelled) {
+                if (!result.Cancelled && string.IsNullOrEmpty(result.Error)) {
                     var dict = result.ResultDictionary;
                     string to_u = dict["to"].ToString();
                     if (BrasariaApi.Instance != null) {

@@ -83,6 +83,7 @@ namespace Game.Tests
             Assert.Equal(0, fb.Leaderboard.transform.childCount);
 
             Scenes.FacebookUser(1);
+            fb.ReadPermissions = true;
             fb.BtnConnectWithFB.onClick.Invoke();
             Host.RunFrames(2);
             Assert.False(fb.BtnConnectWithFB.gameObject.activeSelf);
@@ -121,6 +122,19 @@ namespace Game.Tests
             Assert.Equal("MenuSelectLevel", Host.ActiveScene);
             Assert.Equal(2, GameController.worldNum);
             Assert.Equal(2, PlayerPrefs.GetInt("Ice.Invite"));
+            Scenes.NoErrors();
+        }
+
+        [Fact]
+        public void AFailedFriendsRequestStopsTheLoading()
+        {
+            Scenes.Start();
+            Scenes.Boot();
+            Scenes.Open("MenuWorld");
+            Object.FindObjectsOfType<MenuSelectWorld>().Single(c => c.worldNum == 2).SelectWorld();
+            MenuInviteFriends mif = Scenes.Find<MenuInviteFriends>();
+            mif.FBInvitableFriends();
+            Assert.False(mif.TextLoading.gameObject.activeSelf);
             Scenes.NoErrors();
         }
 
@@ -177,7 +191,7 @@ namespace Game.Tests
             Scenes.FacebookUser(2);
             GameController gc = Scenes.Play(0, 0);
             FB_test test = null;
-            Button gift = null;
+            Button gift = null, share = null;
             Host.Build(() =>
             {
                 GameObject canvas = GameObject.Find("Canvas");
@@ -189,15 +203,25 @@ namespace Game.Tests
                 ButtonFacebook bf = b.AddComponent<ButtonFacebook>();
                 bf.FBAppUrl = "https://apps.example/brickbreaker";
                 gift.onClick.AddListener(bf.FBInvite);
+                GameObject s = Scenes.Child(canvas, "ButtonShare");
+                share = s.AddComponent<Button>();
+                bf = s.AddComponent<ButtonFacebook>();
+                bf.FbAction = ButtonFacebook.ButtonFacebookActionType.FBShare;
+                bf.AppUrlAndroid = "https://store.example/brickbreaker";
             });
             Host.Frame();
 
+            gift.onClick.Invoke();
+            Assert.Equal(4, gc.Life);
             Click("FBTest");
             Assert.Contains("[Log] FB: prem- publish_actions", Host.Log);
             gift.onClick.Invoke();
             Assert.Contains("[Log] FB: to: 201", Host.Log);
             Assert.Contains("[Log] FB: to: 202", Host.Log);
-            Assert.Equal(4, gc.Life);
+            Assert.Equal(5, gc.Life);
+            share.onClick.Invoke();
+            Assert.Contains(Host.Log, l => l.StartsWith("[Log] 100_"));
+            Assert.Single(Host.Log, l => l == "[Log] FB: to: 201");
 
             WinLevel();
             Click("FBTest");
