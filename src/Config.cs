@@ -16,7 +16,7 @@ public class Config
     {
         dic = new Dictionary<string, string>();
 
-        string platform = "Android";
+        string platform = Application.platform == RuntimePlatform.IPhonePlayer ? "IOS" : "Android";
         /**
          * load the xml file
          */
@@ -32,11 +32,19 @@ public class Config
 
         foreach (XmlNode node in child)
         {
+            if (node.NodeType != XmlNodeType.Element)
+            {
+                continue;
+            }
             string sys = node.Attributes["sys"] == null ? string.Empty : node.Attributes["sys"].Value;
 
             if (sys == string.Empty || sys == null || string.IsNullOrEmpty(sys) || sys == platform)
             {
-                dic.Add(node.Name, node.InnerText);
+                //the platform's own setting wins over the common one
+                if (sys == platform || !dic.ContainsKey(node.Name))
+                {
+                    dic[node.Name] = node.InnerText;
+                }
             }
         }
     }
@@ -204,6 +212,10 @@ public class Config
 
         foreach (XmlNode node in child)
         {
+            if (node.NodeType != XmlNodeType.Element)
+            {
+                continue;
+            }
             string sys = node.Attributes["sys"] == null ? string.Empty : node.Attributes["sys"].Value;
 
             if (sys == string.Empty || sys == null )

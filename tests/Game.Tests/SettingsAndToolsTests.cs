@@ -137,9 +137,9 @@ namespace Game.Tests
         public void J21_ConfigPerPlatformWrittenBack()
         {
             Scenes.Start();
-            Host.RegisterResource("Config", new TextAsset("<config><SKU>bb</SKU><APPLE_ID sys=\"IOS\">42</APPLE_ID>"
+            Host.RegisterResource("Config", new TextAsset("<config><!-- ids --><SKU>bb</SKU><APPLE_ID sys=\"IOS\">42</APPLE_ID>"
                 + "<ADS_CHARTBOOST_APP_ID sys=\"Android\">cb-a</ADS_CHARTBOOST_APP_ID>"
-                + "<ADS_CHARTBOOST_APP_ID sys=\"IOS\">cb-i</ADS_CHARTBOOST_APP_ID></config>"));
+                + "<ADS_CHARTBOOST_APP_ID sys=\"IOS\">cb-i</ADS_CHARTBOOST_APP_ID><ADS_CHARTBOOST_APP_ID>cb</ADS_CHARTBOOST_APP_ID></config>"));
             Assert.Equal("cb-a", Config.ADS_CHARTBOOST_APP_ID);
             Assert.Null(Config.APPLE_ID);
             Assert.Equal("http://brasaria.example/index.php?refid=bb.link.Android&v=1.0&p=Android", Config.getUrl("link"));
@@ -159,8 +159,13 @@ namespace Game.Tests
             });
             Dictionary<string, Dictionary<string, string>> back = Config.Instance.loadConfig("Android");
             Assert.Equal(all, back);
+            Host.Platform = RuntimePlatform.IPhonePlayer;
+            Assert.Equal("42", new FreshConfig()["APPLE_ID"]);
+            Assert.Equal("cb-i", new FreshConfig()["ADS_CHARTBOOST_APP_ID"]);
             Scenes.NoErrors();
         }
+
+        class FreshConfig : Config { }
 
         [Fact]
         public void J21_HiScoreOnlyRisesTotalAddsUp()
