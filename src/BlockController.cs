@@ -95,6 +95,8 @@ public class BlockController : MonoBehaviour {
 	
 	public void DestroyBlock()
 	{
+		if(destroyed)
+			return;
 		destroyed = true;
 		if(block.bonus != BonusType.bonusNone)
 		{

@@ -20,7 +20,7 @@ public class BlockMaker : MonoBehaviour {
 			
 			b.block.angleStart += angleStep*i;
 			b.block.col = Color.Lerp(Color.blue,Color.green,(float)i/(float) cnt);
-			angle += 360/cnt;
+			angle += 360f/cnt;
 		}
 	}
 }

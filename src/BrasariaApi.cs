@@ -154,7 +154,7 @@ public class BrasariaApi : MonoBehaviour
         try
         {
             string data_str = PlayerPrefs.GetString(BrasariaApi.key_BrasariaApiData);
-			if (data_str != null)
+			if (!string.IsNullOrEmpty(data_str))
 			{
 				BrasariaApiData d;
 

@@ -368,7 +368,7 @@ public class GameController : MonoBehaviour {
 			ts = System.DateTime.Now - lastActionTime; 
 			
 			if(ts.TotalSeconds > 10){
-				BlockAfterTime bat = bonusAT[UnityEngine.Random.Range(0, bonusAT.Length-1)];
+				BlockAfterTime bat = bonusAT[UnityEngine.Random.Range(0, bonusAT.Length)];
 				BonusController.CreateBonus(bat.bonus, bonusCreatePos.position);
 				lastActionTime = System.DateTime.Now;
 				Debug.Log("Bonus CheckBonusAfterTime 2");

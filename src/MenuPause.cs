@@ -126,7 +126,7 @@ public class MenuPause : MonoBehaviour {
     }
 
     void Update() {
-        if (Input.GetKey(KeyCode.Menu)) {
+        if (Input.GetKeyDown(KeyCode.Menu)) {
             ButtonPause();
         }
     }

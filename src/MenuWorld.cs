@@ -58,9 +58,9 @@ public class MenuWorld : MonoBehaviour {
         msw.InitFromGameWorld(alx.worlds[i], i, mif);
         RectTransform rt = msw.GetComponent<RectTransform>();
         rt.localPosition = Vector3.zero;
-        // Cards are spaced by world index, so world 2 sits at x 1600, which matches the 800-unit
-        // step Slide uses.
-        rt.anchoredPosition = new Vector2(800 * i, 0);
+        // Cards are spaced by card index, so the third card sits at x 1600, which matches the
+        // 800-unit step Slide uses, whatever worlds are inactive.
+        rt.anchoredPosition = new Vector2(800 * l_msw.Count, 0);
         rt.sizeDelta = new Vector2(500, -25);
         // Moving each new card to first sibling draws it behind the cards created before it.
         msw.transform.SetAsFirstSibling();
@@ -155,7 +155,7 @@ public class MenuWorld : MonoBehaviour {
             if (alx.worlds[i].inApp == productIdentifier) {
                 // Assigning inApp runs the setter again, so the card's label is read again from
                 // PlayerPrefs.
-                l_msw[i].inApp = productIdentifier;
+                l_msw.Find(m => m.worldNum == i).inApp = productIdentifier;
                 SelectWorld(i);
             }
         }
@@ -165,7 +165,7 @@ public class MenuWorld : MonoBehaviour {
         Debug.Log("MENUWORLD: " + productIdentifier);
         for (int i = 0; i < alx.worlds.Count; i++) {
             if (alx.worlds[i].inApp == productIdentifier) {
-                l_msw[i].inApp = productIdentifier;
+                l_msw.Find(m => m.worldNum == i).inApp = productIdentifier;
             }
         }
     }

@@ -21,6 +21,10 @@ public class MusicManager : MonoBehaviour {
         {
             _instance = this;
         }
+        else if (_instance != this)
+        {
+            Destroy(this.gameObject);
+        }
     }
 
     void Start ()

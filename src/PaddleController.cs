@@ -40,6 +40,7 @@ public class PlayerController : MonoBehaviour
     public float maxY = 0f;
 
     private Vector3 p_ofs;
+    private bool pressed = false;
 
     private bool lock_move = false;
 
@@ -86,6 +87,10 @@ public class PlayerController : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
+        // a press is kept for the next physics step, which a frame may not have
+        if (Input.GetMouseButtonDown(0) || (Input.touchCount > 0 && Input.GetTouch(0).phase == TouchPhase.Began))
+            pressed = true;
+
         if (animHit)
         {
             transform.position = new Vector3(transform.position.x, startPos.y + amplitude * Mathf.Sin(Mathf.Deg2Rad * angle), startPos.z);
@@ -115,8 +120,9 @@ public class PlayerController : MonoBehaviour
 
         if (screenPosition.y < maxY)
         {
-            if (Input.GetMouseButtonDown(0) || (Input.touchCount > 0 && Input.GetTouch(0).phase == TouchPhase.Began))
+            if (pressed || Input.GetMouseButtonDown(0) || (Input.touchCount > 0 && Input.GetTouch(0).phase == TouchPhase.Began))
                 p_ofs = GetComponent<Rigidbody2D>().position - new Vector2(screenPosition.x, screenPosition.y);
+            pressed = false;
 
             screenPosition.z += p_ofs.z;
             screenPosition.x += p_ofs.x;
@@ -201,6 +207,8 @@ public class PlayerController : MonoBehaviour
         {
             PlayerController ctrl = obj_new.GetComponent<PlayerController>();
             ctrl.shootRocket = shootRocket;
+            ctrl.flipX = flipX;
+            instance = ctrl;
 
             Destroy(this.gameObject);
         }

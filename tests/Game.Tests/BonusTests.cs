@@ -37,6 +37,10 @@ namespace Game.Tests
             Assert.Equal(PaddleSizeType.Big, Paddle().paddleSize);
             Host.RunSeconds(0.3f);
             Assert.Equal(PaddleSizeType.Normal, Paddle().paddleSize);
+            PlayTests.Catch(BonusType.bonusSmallPad);
+            PlayTests.Catch(BonusType.bonusRocket);
+            PlayTests.Win(ball);
+            Assert.False(Paddle().shootRocket);
             Scenes.NoErrors();
         }
 

@@ -219,6 +219,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void J4_AnInactiveWorldLeavesNoEmptyCard()
+        {
+            Scenes.Start();
+            string all = ((TextAsset)Resources.Load("Levels/AllLevels")).text;
+            Host.RegisterResource("Levels/AllLevels", new TextAsset(all.Replace("<name>Desert</name>", "<name>Desert</name><isAvailableOnANDROID>false</isAvailableOnANDROID>")));
+            OpenWorlds();
+            Click("ButtonRight");
+            Host.RunSeconds(1f);
+            Assert.Equal(0f, Card("Ice").transform.localPosition.x);
+            Assert.False(Scenes.Find<MenuWorld>().buttonR.gameObject.activeSelf);
+            Scenes.NoErrors();
+        }
+
+        [Fact]
         public void J4_InviteWorldAsksInvitesFirstThenUnlocks()
         {
             Scenes.Start();

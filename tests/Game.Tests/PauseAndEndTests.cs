@@ -42,7 +42,7 @@ namespace Game.Tests
             Assert.Contains(Host.Log, l => l.Contains("FB: app event TakeScreenshot"));
 
             Host.Key(KeyCode.Menu, true);
-            Host.Frame();
+            Host.RunFrames(2);
             Host.Key(KeyCode.Menu, false);
             Assert.False(pause.panelPaused.activeSelf);
             Assert.False(banner.IsVisible);
@@ -142,6 +142,8 @@ namespace Game.Tests
                 GameController.NextLevel();
                 Assert.Equal(c[4] + "/" + c[5], GameController.worldNum + "/" + GameController.levelNum);
             }
+            GameController.worldNum = GameController.levelNum = 1;
+            Assert.Equal("Ice", GameController.GetNextWord().name);
         }
 
         [Fact]

@@ -77,6 +77,11 @@ namespace Game.Tests
             Host.MousePosition = new Vector3(0, 100, 0);
             Host.RunFrames(3);
             Assert.Equal(-2.2f, paddle.transform.position.x, 2);
+            Host.FrameStep = 0;
+            Host.Tap(new Vector3(320, 100, 0));
+            Host.FrameStep = 1f / 60f;
+            Host.RunFrames(3);
+            Assert.Equal(-2.2f, paddle.transform.position.x, 2);
 
             Hit(ball, blocks[1]);
             Assert.Equal("Cracked", blocks[1].GetComponent<BlockController>().mainImg.sprite.name);
