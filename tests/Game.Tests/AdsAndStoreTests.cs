@@ -29,11 +29,13 @@ namespace Game.Tests
             }
         }
 
-        static bool Banner()
+        static BannerView BannerOf(AdMob admob)
         {
             FieldInfo f = typeof(AdMob).GetField("bannerView", BindingFlags.NonPublic | BindingFlags.Instance);
-            return ((BannerView)f.GetValue(AdsManager.Instance.AdsAdMob)).IsVisible;
+            return (BannerView)f.GetValue(admob);
         }
+
+        static bool Banner() { return BannerOf(AdsManager.Instance.AdsAdMob).IsVisible; }
 
         static int Ads() { return Host.Log.Count(l => l.StartsWith("[Log] CB: didDisplayInterstitial")); }
 
@@ -113,7 +115,7 @@ namespace Game.Tests
             admob.ShowInterstitial();
             Assert.Equal(2, Host.Log.Count(l => l == "[Log] AdMob: Interstitial OnAdClosed event received."));
 
-            BannerView banner = (BannerView)typeof(AdMob).GetField("bannerView", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(admob);
+            BannerView banner = BannerOf(admob);
             Object.Destroy(admob);
             Host.Frame();
             Assert.False(banner.IsVisible);
