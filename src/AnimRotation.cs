@@ -19,9 +19,9 @@ public class AnimRotation : MonoBehaviour {
     void Update() {
         this.transform.localEulerAngles = start_angel +
             new Vector3(
-                AngelMinMax.x * Mathf.Sin(((float)Mathf.PI / 180f) * (t_angel.x + AngelOffset.x)),
-                AngelMinMax.y * Mathf.Sin(((float)Mathf.PI / 180f) * (t_angel.y + AngelOffset.y)),
-                AngelMinMax.z * Mathf.Sin(((float)Mathf.PI / 180f) * (t_angel.z + AngelOffset.z)));
+                AngelMinMax.x * Mathf.Sin(Mathf.Deg2Rad * (t_angel.x + AngelOffset.x)),
+                AngelMinMax.y * Mathf.Sin(Mathf.Deg2Rad * (t_angel.y + AngelOffset.y)),
+                AngelMinMax.z * Mathf.Sin(Mathf.Deg2Rad * (t_angel.z + AngelOffset.z)));
 
         t_angel = t_angel + Speed * Time.deltaTime;
     }

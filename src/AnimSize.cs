@@ -17,9 +17,9 @@ public class AnimSize : MonoBehaviour {
     void Update() {
         this.transform.localScale = start +
             new Vector3(
-                AngelMinMax.x * Mathf.Sin(((float)Mathf.PI / 180f) * (t_angel.x)),
-                AngelMinMax.y * Mathf.Sin(((float)Mathf.PI / 180f) * (t_angel.y)),
-                AngelMinMax.z * Mathf.Sin(((float)Mathf.PI / 180f) * (t_angel.z)));
+                AngelMinMax.x * Mathf.Sin(Mathf.Deg2Rad * (t_angel.x)),
+                AngelMinMax.y * Mathf.Sin(Mathf.Deg2Rad * (t_angel.y)),
+                AngelMinMax.z * Mathf.Sin(Mathf.Deg2Rad * (t_angel.z)));
 
         t_angel = t_angel + Speed * Time.deltaTime;
     }

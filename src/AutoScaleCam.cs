@@ -10,9 +10,9 @@ public class AutoScaleCam : MonoBehaviour {
         float scaleHeight = ((float)Screen.width / nW) / ((float)Screen.height / nH);
         float scaleSize = 1;
         if (scaleHeight > 1) {
-            scaleSize = (float)Screen.width / (float)Screen.height * ((float) nH / (float) nW);
+            scaleSize = (float)Screen.width / Screen.height * ((float)nH / nW);
         } else {
-            scaleSize = (float)Screen.height / (float)Screen.width * ((float)nW / (float)nH);
+            scaleSize = (float)Screen.height / Screen.width * ((float)nW / nH);
         }
         camera.orthographicSize = camera.orthographicSize * scaleSize;
     }

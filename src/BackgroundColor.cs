@@ -108,7 +108,7 @@ public class BackgroundColor : MonoBehaviour {
 		
 		for (var x = 0; x < texture.width; x++) {
 			for (var y = 0; y < texture.height; y++) {
-				float gradientValue = (float)y / (float)texture.height;
+				float gradientValue = (float)y / texture.height;
 				gradientValue += amp * Mathf.Sin((Mathf.Deg2Rad * x) * sin_wave * 360f / texture.width);
 				Color gradientColor = Color.Lerp(col0, col1, gradientValue);
 				gradientColor = Color.Lerp(texture.GetPixel(x, y), gradientColor, intensity);
@@ -121,8 +121,8 @@ public class BackgroundColor : MonoBehaviour {
 		if (texture == null || texture2 == null)
 			return;
 		
-		int x_mul = (int)(texture.width / texture2.width);
-		int y_mul = (int)(texture.height / texture2.height);
+		int x_mul = texture.width / texture2.width;
+		int y_mul = texture.height / texture2.height;
 		for (var x = 0; x < x_mul; x++) {
 			for (var y = 0; y < y_mul; y++) {
 				for (var i = 0; i < texture2.width; i++) {

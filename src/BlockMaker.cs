@@ -19,7 +19,7 @@ public class BlockMaker : MonoBehaviour {
 			b.block = new Block(block);
 			
 			b.block.angleStart += angleStep*i;
-			b.block.col = Color.Lerp(Color.blue,Color.green,(float)i/(float) cnt);
+			b.block.col = Color.Lerp(Color.blue,Color.green,(float)i/cnt);
 			angle += 360f/cnt;
 		}
 	}

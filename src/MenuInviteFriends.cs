@@ -230,7 +230,7 @@ public class MenuInviteFriends : MonoBehaviour
                 if (img_url != null) {
                     StartCoroutine(LoadImage(img_url, img_avatar.GetComponent<Image>()));
                 } else {
-                    FB.API((string)(user_id+"/picture?width=128&height=128"), HttpMethod.GET, (IGraphResult g_result) =>
+                    FB.API(user_id+"/picture?width=128&height=128", HttpMethod.GET, (IGraphResult g_result) =>
                     {
                         img_avatar.GetComponent<Image>().sprite = UnityEngine.Sprite.Create(g_result.Texture, new Rect(0, 0, 128, 128), new Vector2(0.5f, 0.5f));
                     });

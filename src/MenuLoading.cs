@@ -33,7 +33,7 @@ public class MenuLoading : MonoBehaviour {
 	private void Start ()
     {
         panel.SetActive(false);
-        float ang_del = (float)360 / imgProgress.Length;
+        float ang_del = 360f / imgProgress.Length;
         float rad = 110;
         int i = 0;
         foreach (Image im in imgProgress) {

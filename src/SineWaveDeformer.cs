@@ -42,7 +42,7 @@ public class SineWaveDeformer : BaseMeshEffect {
             // top vertices move in opposite directions.
             var makeChange = 1f - 2f * ((vert.position.y - bottomY) / height);
             // StepAngel is added after angle has been converted to radians.
-            vert.position = new Vector3(vert.position.x, vert.position.y + Amplitude * makeChange * Mathf.Sin(angle * (float)(Mathf.PI / 180f) + StepAngel), vert.position.z);
+            vert.position = new Vector3(vert.position.x, vert.position.y + Amplitude * makeChange * Mathf.Sin(angle * Mathf.Deg2Rad + StepAngel), vert.position.z);
             // angle is a field that is never reset, so the wave's phase carries over and shifts
             // each time the mesh is rebuilt.
             angle += 360f / helper.currentVertCount;

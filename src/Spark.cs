@@ -44,7 +44,7 @@ public class Spark : MonoBehaviour {
         float dx = p1.x - p2.x;
         float dy = p1.y - p2.y;
         // Angle in degrees of the vector pointing from the second object to the first.
-        float ang = Mathf.Atan2(dy, dx) * 180f / Mathf.PI;
+        float ang = Mathf.Atan2(dy, dx) * Mathf.Rad2Deg;
 
         // Example: objects 6 units apart with l of 2 give koeff 3, so every axis of the start
         // scale is tripled.
