@@ -162,7 +162,7 @@ public class GameController : MonoBehaviour {
 
 	static int FindFirstWorld(){
 		AllLevelsXML allLevels = AllLevelsXML.Load();
-		int newWord = 0;
+		int newWorld = 0;
 		if(allLevels.worlds.Count-1 >= worldNum+1){
 			int ws = 0;
 			for(int i = worldNum+1; i < allLevels.worlds.Count; i++){
@@ -171,11 +171,11 @@ public class GameController : MonoBehaviour {
 					break;
 				}
 			}
-			newWord = ws;
+			newWorld = ws;
 		} else {
-			newWord = 0;
+			newWorld = 0;
 		}
-		return newWord;
+		return newWorld;
 	}
 
 	public static void NextLevel(){
@@ -210,12 +210,12 @@ public class GameController : MonoBehaviour {
 		return false;
 	}
 
-	public static GameWorld GetCurrentWord(){
+	public static GameWorld GetCurrentWorld(){
 		AllLevelsXML allLevels = AllLevelsXML.Load();
 		return allLevels.worlds[worldNum];
 	}
 
-	public static GameWorld GetNextWord(){
+	public static GameWorld GetNextWorld(){
 		AllLevelsXML allLevels = AllLevelsXML.Load();
 		if(allLevels.worlds[worldNum].maxLevel <= levelNum+1){
 			if(allLevels.worlds.Count-1 >= worldNum+1){

@@ -55,13 +55,13 @@ public class MenuGameOver : MonoBehaviour
             if (GameController.IsMaxLevel()) // последний уровень в мире
             {
                 // FB LOG
-                GameWorld gw_l = GameController.GetCurrentWord();
+                GameWorld gw_l = GameController.GetCurrentWorld();
                 if (gw_l!=null) {
                     FacebookManager.FBLogAppEvent("EndWorld "+gw_l.name);
                 }
 
-                // NEXT GAME WORD
-                GameWorld tgw = GameController.GetNextWord();
+                // NEXT GAME WORLD
+                GameWorld tgw = GameController.GetNextWorld();
                 if (!tgw.IsPurchased && tgw.isActive)
                 {
                     gameObject.SetActive(false);
@@ -77,7 +77,7 @@ public class MenuGameOver : MonoBehaviour
             else
             {
                 // INVITE
-                GameWorld tgw = GameController.GetCurrentWord();
+                GameWorld tgw = GameController.GetCurrentWorld();
                 if (CheckForInvite(tgw, GameController.levelNum+1)) return;
             }
             GameController.NextLevel();

@@ -143,7 +143,7 @@ namespace Game.Tests
                 Assert.Equal(c[4] + "/" + c[5], GameController.worldNum + "/" + GameController.levelNum);
             }
             GameController.worldNum = GameController.levelNum = 1;
-            Assert.Equal("Ice", GameController.GetNextWord().name);
+            Assert.Equal("Ice", GameController.GetNextWorld().name);
         }
 
         [Fact]
