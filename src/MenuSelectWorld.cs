@@ -54,8 +54,8 @@ public class MenuSelectWorld : MonoBehaviour {
     void Start() {
         pm = PurchaseManager.PurchaseManagerFind();
 
-        pm.OnFailed += new PurchaseManager.OnPurchaseFailedAction(OnFailed);
-        pm.OnSuccess += new PurchaseManager.OnPurchaseSuccessAction(OnSuccess);
+        pm.OnFailed += OnFailed;
+        pm.OnSuccess += OnSuccess;
     }
 
     public void InitFromGameWorld(GameWorld gm, int worldNum, MenuInviteFriends mif) {

@@ -20,7 +20,7 @@ public class MenuSettings : MonoBehaviour {
     public Text TextHiScore;
 
     void Start() {
-        AudioListener.volume = PlayerPrefs.GetFloat("SettingsKeySoundVolume", 1f);
+        AudioListener.volume = PlayerPrefs.GetFloat(SettingsKeySoundVolume, 1f);
         soundVolume.value = AudioListener.volume;
         vibrate.isOn = isVibrate;
         // The listener is added after isOn is set, so loading the saved value does not write it

@@ -22,7 +22,7 @@ public class MenuStart : MonoBehaviour {
     AdsManager ads;
 
     void Start() {
-        AudioListener.volume = PlayerPrefs.GetFloat("SettingsKeySoundVolume", 1f);
+        AudioListener.volume = PlayerPrefs.GetFloat(MenuSettings.SettingsKeySoundVolume, 1f);
 
         // A last level of -1 leaves Continue disabled.
         buttonContinue.interactable = GameController.lastLevelNum != -1;

@@ -158,14 +158,14 @@ public class PlayerController : MonoBehaviour
 
     public void IncSize()
     {
-        if ((int)paddleSize >= 0 && (int)paddleSize < 2)
-            SetSize((PaddleSizeType)((int)paddleSize + 1));
+        if (paddleSize >= PaddleSizeType.Small && paddleSize < PaddleSizeType.Big)
+            SetSize(paddleSize + 1);
     }
 
     public void DecSize()
     {
-        if ((int)paddleSize <= 2 && (int)paddleSize > 0)
-            SetSize((PaddleSizeType)((int)paddleSize - 1));
+        if (paddleSize <= PaddleSizeType.Big && paddleSize > PaddleSizeType.Small)
+            SetSize(paddleSize - 1);
     }
 
     public void ShootRocketOn()

@@ -1,4 +1,4 @@
 /*
- * Paddle sizes. PlayerController.IncSize and DecSize step them as 0, 1 and 2.
+ * Paddle sizes. PlayerController.IncSize and DecSize step them in this order.
  */
 public enum PaddleSizeType {Small = 0, Normal = 1, Big = 2};
