@@ -156,11 +156,7 @@ public class BrasariaApi : MonoBehaviour
             string data_str = PlayerPrefs.GetString(BrasariaApi.key_BrasariaApiData);
 			if (!string.IsNullOrEmpty(data_str))
 			{
-				BrasariaApiData d;
-
-                d = JsonUtility.FromJson<BrasariaApiData>(data_str);
-
-				data = d;
+				data = JsonUtility.FromJson<BrasariaApiData>(data_str);
 				if (AdsManager.Instance != null)
 				{
 					AdsManager.Instance.DurationOfAds = (int)data.ads_fullscreen_time;
@@ -186,9 +182,7 @@ public class BrasariaApi : MonoBehaviour
 			Debug.Log("BrasariaApi: HTML: " + www.text);
             try
             {
-                BrasariaApiData d;
-
-                d = JsonUtility.FromJson<BrasariaApiData>(www.text);
+                BrasariaApiData d = JsonUtility.FromJson<BrasariaApiData>(www.text);
 
                 PlayerPrefs.SetString(BrasariaApi.key_BrasariaApiData, www.text);
 
@@ -217,8 +211,8 @@ public class BrasariaApi : MonoBehaviour
 		data = null;
 
 		string url = url_leaderboard + "?method=global";
-		url += "&app_bundle_id=" + Application.bundleIdentifier + "";
-		url += "&app_instance_id=" + device_unique_identifier + "";
+		url += "&app_bundle_id=" + Application.bundleIdentifier;
+		url += "&app_instance_id=" + device_unique_identifier;
 		url += "&app_version=" + Application.version;
 		url += "&fb_user_id=" + fb_user_id;
 
@@ -230,9 +224,7 @@ public class BrasariaApi : MonoBehaviour
 			Debug.Log("BrasariaApi: HTML: " + www.text);
             try
             {
-                BrasariaApiLeaderboard global_leaderboard;
-
-                global_leaderboard = JsonUtility.FromJson<BrasariaApiLeaderboard>(www.text);
+                BrasariaApiLeaderboard global_leaderboard = JsonUtility.FromJson<BrasariaApiLeaderboard>(www.text);
                 this.global_leaderboard = global_leaderboard;
                 if(this.OnCompleteGlobalScore!=null)
                     this.OnCompleteGlobalScore(global_leaderboard);
@@ -256,8 +248,8 @@ public class BrasariaApi : MonoBehaviour
 		data = null;
 
 		string url = url_leaderboard + "?method=user";
-		url += "&app_bundle_id=" + Application.bundleIdentifier + "";
-		url += "&app_instance_id=" + device_unique_identifier + "";
+		url += "&app_bundle_id=" + Application.bundleIdentifier;
+		url += "&app_instance_id=" + device_unique_identifier;
 		url += "&app_version=" + Application.version;
 		url += "&fb_user_id=" + fb_user_id;
 		
@@ -269,9 +261,7 @@ public class BrasariaApi : MonoBehaviour
 			Debug.Log("BrasariaApi: HTML: " + www.text);
             try
             {
-                BrasariaApiLeaderboardItem user_leaderboard;
-
-                user_leaderboard = JsonUtility.FromJson<BrasariaApiLeaderboardItem>(www.text);
+                BrasariaApiLeaderboardItem user_leaderboard = JsonUtility.FromJson<BrasariaApiLeaderboardItem>(www.text);
 
                 this.user_leaderboard = user_leaderboard;
 
@@ -331,10 +321,10 @@ public class BrasariaApi : MonoBehaviour
     }
     private IEnumerator GetGameState()
     {
-        if (!(string.IsNullOrEmpty(fb_user_id)))
+        if (!string.IsNullOrEmpty(fb_user_id))
         {
             string url = url_game_state + "?";
-            url += "app_bundle_id=" + Application.bundleIdentifier + "";
+            url += "app_bundle_id=" + Application.bundleIdentifier;
             url += "&app_version=" + Application.version;
             url += "&fb_user_id=" + fb_user_id;
 
@@ -347,9 +337,7 @@ public class BrasariaApi : MonoBehaviour
                 Debug.Log("BrasariaApi: HTML: " + www.text);
                 try
                 {
-                    GameState gs;
-
-                    gs = JsonUtility.FromJson<GameState>(www.text);
+                    GameState gs = JsonUtility.FromJson<GameState>(www.text);
                     if (OnCompleteGameState != null)
                         OnCompleteGameState(gs);
                 }
@@ -370,7 +358,7 @@ public class BrasariaApi : MonoBehaviour
 
     private IEnumerator PostGameState(string state)
 	{
-		if (!(string.IsNullOrEmpty(fb_user_id)))
+		if (!string.IsNullOrEmpty(fb_user_id))
 		{
 		WWWForm www_form = new WWWForm();
 		www_form.AddField("state", state);
@@ -395,7 +383,7 @@ public class BrasariaApi : MonoBehaviour
 
 	private IEnumerator PostInvitation(string to_fb_user_id)
 	{
-		if (!(string.IsNullOrEmpty(fb_user_id)))
+		if (!string.IsNullOrEmpty(fb_user_id))
 		{
 			WWWForm www_form = new WWWForm();
 			www_form.AddField("data", string.Empty);

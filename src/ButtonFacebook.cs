@@ -71,9 +71,9 @@ public class ButtonFacebook : MonoBehaviour {
             }
             Debug.Log("FB: to# " + result.ResultDictionary["to"].ToString());
             string[] all_to = result.ResultDictionary["to"].ToString().Split(',');
-            foreach(System.Object _to in all_to)
+            foreach(string _to in all_to)
             {
-                Debug.Log("FB: to: " + _to.ToString());
+                Debug.Log("FB: to: " + _to);
 
             }
         });

@@ -38,7 +38,7 @@ public class Config
             }
             string sys = node.Attributes["sys"] == null ? string.Empty : node.Attributes["sys"].Value;
 
-            if (sys == string.Empty || sys == null || string.IsNullOrEmpty(sys) || sys == platform)
+            if (string.IsNullOrEmpty(sys) || sys == platform)
             {
                 //the platform's own setting wins over the common one
                 if (sys == platform || !dic.ContainsKey(node.Name))

@@ -334,7 +334,7 @@ public class FacebookManager : MonoBehaviour
 				Debug.Log("FB: rawresult; " + result.RawResult);
 				if (!result.Cancelled && string.IsNullOrEmpty(result.Error)) 
 				{
-					string s_to = (result.ResultDictionary["to"]).ToString();
+					string s_to = result.ResultDictionary["to"].ToString();
 					Debug.Log("FB: to# " + s_to);
 
 					//on this step we should save those data to our server,
@@ -405,8 +405,7 @@ public class FacebookManager : MonoBehaviour
 					FB.API("?id="+user_id,HttpMethod.GET,
 						(IGraphResult g_result) =>
 						{
-							IResult result = g_result;
-							text_user.GetComponent<Text>().text = result.ResultDictionary["name"].ToString();
+							text_user.GetComponent<Text>().text = g_result.ResultDictionary["name"].ToString();
 						}
 					);
 				}
@@ -437,7 +436,7 @@ public class FacebookManager : MonoBehaviour
 					StartCoroutine (LoadImage (img_url, img_avatar.GetComponent<Image> ()));
 				} else
 				{
-					FB.API(""+user_id+"/picture?width=128&height=128",HttpMethod.GET,
+					FB.API(user_id+"/picture?width=128&height=128",HttpMethod.GET,
 						(IGraphResult g_result) =>
 						{
 						img_avatar.GetComponent<Image>().sprite = Sprite.Create(g_result.Texture , 	new Rect(0,0,128,128) , new Vector2(0.5f,0.5f)); 
@@ -505,8 +504,7 @@ public class FacebookManager : MonoBehaviour
 						FB.API("?id="+user_id,HttpMethod.GET,
 							(IGraphResult g_result) =>
 							{
-								IResult result = g_result;
-								text_user.GetComponent<Text>().text = result.ResultDictionary["name"].ToString();
+								text_user.GetComponent<Text>().text = g_result.ResultDictionary["name"].ToString();
 							}
 						);
 					}
@@ -545,7 +543,7 @@ public class FacebookManager : MonoBehaviour
 					}
 					else
 					{
-						FB.API(""+user_id+"/picture?width=128&height=128",HttpMethod.GET,
+						FB.API(user_id+"/picture?width=128&height=128",HttpMethod.GET,
 							(IGraphResult g_result) =>
 							{
 							img_avatar.GetComponent<Image>().sprite = Sprite.Create(g_result.Texture , 	new Rect(0,0,128,128) , new Vector2(0.5f,0.5f)); 
@@ -651,9 +649,7 @@ public class FacebookManager : MonoBehaviour
 
 	private bool CheckPermissions()
 	{
-		bool perm = false;
-		perm = CheckPermissions(ReadPermissions ? "user_friends" : "publish_actions");
-		return perm;
+		return CheckPermissions(ReadPermissions ? "user_friends" : "publish_actions");
 	}
 
 	private bool CheckPermissions(string prem)
