@@ -35,7 +35,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J1_FirstSceneOpensStartMenuAndKeepsManagers()
+        public void FirstSceneOpensStartMenuAndKeepsManagers()
         {
             Scenes.Start();
             Scenes.Boot();
@@ -54,7 +54,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J1_EmptyStartSceneNameWarnsAndStays()
+        public void EmptyStartSceneNameWarnsAndStays()
         {
             Scenes.Start();
             Scenes.Open("Empty");
@@ -66,7 +66,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J2_StartMenuButtons()
+        public void StartMenuButtons()
         {
             Scenes.Start();
             PlayerPrefs.SetFloat("SettingsKeySoundVolume", 0.4f);
@@ -113,7 +113,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J2_ContinueFollowsRecordedAndImportedLastLevel()
+        public void ContinueFollowsRecordedAndImportedLastLevel()
         {
             Scenes.Start();
             SignedInWithState(new GameState { levelNum = 1, worldNum = 2, life = 2, score = 300, hi_score = 900,
@@ -132,7 +132,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J2_BackendUnreachableStartMenuStillWorks()
+        public void BackendUnreachableStartMenuStillWorks()
         {
             Scenes.Start();
             Scenes.FacebookUser(6);
@@ -149,7 +149,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J3_DifficultyResetsLastGameAndOpensWorlds()
+        public void DifficultyResetsLastGameAndOpensWorlds()
         {
             Scenes.Start();
             Scenes.Boot();
@@ -171,7 +171,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J4_WorldCardsAndFreeWorldOpensLevels()
+        public void WorldCardsAndFreeWorldOpensLevels()
         {
             Scenes.Start();
             Scenes.Boot();
@@ -188,7 +188,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J4_ArrowsSlideOneCardAndHideAtEnds()
+        public void ArrowsSlideOneCardAndHideAtEnds()
         {
             Scenes.Start();
             OpenWorlds();
@@ -219,7 +219,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J4_AnInactiveWorldLeavesNoEmptyCard()
+        public void AnInactiveWorldLeavesNoEmptyCard()
         {
             Scenes.Start();
             string all = ((TextAsset)Resources.Load("Levels/AllLevels")).text;
@@ -233,7 +233,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J4_InviteWorldAsksInvitesFirstThenUnlocks()
+        public void InviteWorldAsksInvitesFirstThenUnlocks()
         {
             Scenes.Start();
             Scenes.FacebookUser(6);
@@ -261,7 +261,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J4_StoreWorldBuyUnpaidThenPurchaseOpensIt()
+        public void StoreWorldBuyUnpaidThenPurchaseOpensIt()
         {
             Scenes.Start();
             OpenWorlds();
@@ -293,7 +293,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J5_LevelButtonLoadsThatLevel()
+        public void LevelButtonLoadsThatLevel()
         {
             Scenes.Start();
             Scenes.Boot();
@@ -315,7 +315,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J5_LevelsInteractiveUpToUnlocked()
+        public void LevelsInteractiveUpToUnlocked()
         {
             Scenes.Start();
             Button[] levels = OpenLevels(0);
@@ -329,7 +329,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J6_LoadingPanelAndLoadingScreen()
+        public void LoadingPanelAndLoadingScreen()
         {
             Scenes.Start();
             Scenes.Boot();

@@ -28,7 +28,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J13_SettingsStoredReadBackAndSavedOnBack()
+        public void SettingsStoredReadBackAndSavedOnBack()
         {
             Scenes.Start();
             PlayerPrefs.SetInt("HI_SCORE", 500);
@@ -56,7 +56,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J13_HighScoreRefreshedFromServerState()
+        public void HighScoreRefreshedFromServerState()
         {
             Scenes.Start();
             Scenes.Backend().SaveState("100", JsonUtility.ToJson(new GameState { levelNum = 0, hi_score = 900 }));
@@ -70,7 +70,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J20_DebugMenuUnlocksLocksAndInforms()
+        public void DebugMenuUnlocksLocksAndInforms()
         {
             Scenes.Start();
             Scenes.Open("Empty");
@@ -112,7 +112,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J21_LevelListSavedAndLoadedBack()
+        public void LevelListSavedAndLoadedBack()
         {
             Scenes.Start();
             InTempDir("Assets/BRASARIA_GAME/Resources/Levels", tmp =>
@@ -134,7 +134,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J21_ConfigPerPlatformWrittenBack()
+        public void ConfigPerPlatformWrittenBack()
         {
             Scenes.Start();
             Host.RegisterResource("Config", new TextAsset("<config><!-- ids --><SKU>bb</SKU><APPLE_ID sys=\"IOS\">42</APPLE_ID>"
@@ -168,7 +168,7 @@ namespace Game.Tests
         class FreshConfig : Config { }
 
         [Fact]
-        public void J21_HiScoreOnlyRisesTotalAddsUp()
+        public void HiScoreOnlyRisesTotalAddsUp()
         {
             Scenes.Start();
             GlobalHelper.HI_SCORE = 300;
