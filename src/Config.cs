@@ -218,7 +218,7 @@ public class Config
             }
             string sys = node.Attributes["sys"] == null ? string.Empty : node.Attributes["sys"].Value;
 
-            if (sys == string.Empty || sys == null )
+            if (string.IsNullOrEmpty(sys))
             {
                 sys = "All";
             }
